@@ -406,6 +406,22 @@ namespace Decryption.Version2
     }
   }
 
+  public enum PIDType
+  {
+    LifeTime,
+    Standard,
+    Professional,
+    Site,
+    Enterprise,
+    Users_5,
+    Users_10,
+    Users_15,
+    Users_20,
+    Users_25,
+    Users_100,
+    Demo_30_Days
+  }
+
   public class PLInfo
   {
     public PIDType LType = PIDType.Standard;

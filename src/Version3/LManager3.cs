@@ -61,12 +61,12 @@ namespace Decryption.Version3
 
         public static string GetFileName()
         {
-            return DecryptFile(Revision80.dje_zJ4YEDRDQ(-1440486370));
+            return DecryptFile(dje_z5RY5XQ4FGA7G64MNBCV4QYRND4C8CEWMD2_ejd.dje_zJ4YEDRDQ_ejd(-1440486370));
         }
 
         public static string GetUpgradeFileName()
         {
-            return DecryptFile(Revision80.dje_zJ4YEDRDQ(-1440486341));
+            return DecryptFile(dje_z5RY5XQ4FGA7G64MNBCV4QYRND4C8CEWMD2_ejd.dje_zJ4YEDRDQ_ejd(-1440486341));
         }
 
         public static string DecodeMessage(string message, string password)
@@ -78,7 +78,7 @@ namespace Decryption.Version3
         private static string DecryptFile(string filename)
         {
             return Cryptography.DecryptFromByteArray(Cryptography.GetBytesFromHexString(filename),
-                Revision80.dje_zJ4YEDRDQ(-1440486300));
+                dje_z5RY5XQ4FGA7G64MNBCV4QYRND4C8CEWMD2_ejd.dje_zJ4YEDRDQ_ejd(-1440486300));
         }
 
         /// <summary>
@@ -116,8 +116,8 @@ namespace Decryption.Version3
             Upgradable = false;
             FullLInfo = new PLInfo();
             UpgradeLInfo = new PLInfo();
-            FullIdInfo.Reset();
-            UpgradeIdInfo.Reset();
+            FullIdInfo.InitializePidMap();
+            UpgradeIdInfo.InitializePidMap();
 
             ParseFileContent(FullIdInfo, FullLInfo, content);
 
@@ -126,12 +126,11 @@ namespace Decryption.Version3
             if (FullLInfo.Quantity > 0 && FullLInfo.Quantity != 666 &&
                 FullLInfo.PurchaseDate.Year > 2010 && FullLInfo.PurchaseDate.Year < 2050)
             {
-                Upgradable = FullLInfo.LType != PIDType.None;
+                Upgradable = FullLInfo.LType != PIDType.Demo_30_Days;
 
-                if (FullLInfo.LType == PIDType.None)
+                if (FullLInfo.LType == PIDType.Demo_30_Days)
                 {
-                    // With no licence type, the file acts as a 30-day trial counted from its
-                    // purchase date.
+                    // A demo licence acts as a 30-day trial counted from its purchase date.
                     Valid = DateTime.Now <= FullLInfo.PurchaseDate.AddDays(30.0);
                 }
                 else if (FullLInfo.LType == PIDType.Users1_Years1 || FullLInfo.LType == PIDType.Users5_Years1 ||
@@ -242,10 +241,10 @@ namespace Decryption.Version3
                 return;
             }
             foreach (PIDType t in Enum.GetValues(typeof(PIDType)).Cast<PIDType>().Where(
-                         t => inpl.CodeList[t].Length != 0).Where
-                     (t => inpl.CodeList[t].All(code => code.Length == 9)))
+                         t => inpl.pidsByType[t].Length != 0).Where
+                     (t => inpl.pidsByType[t].All(code => code.Length == 9)))
             {
-                foreach (string text in inpl.CodeList[t])
+                foreach (string text in inpl.pidsByType[t])
                 {
                     string text2 = Cryptography.DecryptFromByteArray(Cryptography.GetBytesFromHexString(content), text);
                     if (!text2.StartsWith(text))
@@ -266,23 +265,23 @@ namespace Decryption.Version3
                         // A date or quantity that fails to parse ends parsing with LType already
                         // set but the later fields left unchanged.
                         pinfo.PurchaseDate = Convert.ToDateTime(array[2],
-                            new CultureInfo(Revision80.dje_zJ4YEDRDQ(-1440486282)));
+                            new CultureInfo(dje_z5RY5XQ4FGA7G64MNBCV4QYRND4C8CEWMD2_ejd.dje_zJ4YEDRDQ_ejd(-1440486282)));
                         pinfo.Quantity = int.Parse(array[3]);
 
                         string lTypeStr = t.ToString();
 
-                        if (lTypeStr.EndsWith(Revision80.dje_zJ4YEDRDQ(-1440486093)))
+                        if (lTypeStr.EndsWith(dje_z5RY5XQ4FGA7G64MNBCV4QYRND4C8CEWMD2_ejd.dje_zJ4YEDRDQ_ejd(-1440486093)))
                         {
                             // Edition is written on the manager as well as on pinfo, so parsing
                             // the upgrade file overwrites the edition taken from the full licence.
                             Edition = Editions.Basic;
                         }
-                        else if (lTypeStr.EndsWith(Revision80.dje_zJ4YEDRDQ(-1440486073)))
+                        else if (lTypeStr.EndsWith(dje_z5RY5XQ4FGA7G64MNBCV4QYRND4C8CEWMD2_ejd.dje_zJ4YEDRDQ_ejd(-1440486073)))
                         {
                             Edition = Editions.Standard;
                         }
-                        else if (lTypeStr.EndsWith(Revision80.dje_zJ4YEDRDQ(-1440486058)) ||
-                                 lTypeStr.Equals(Revision80.dje_zJ4YEDRDQ(-1440486055)))
+                        else if (lTypeStr.EndsWith(dje_z5RY5XQ4FGA7G64MNBCV4QYRND4C8CEWMD2_ejd.dje_zJ4YEDRDQ_ejd(-1440486058)) ||
+                                 lTypeStr.Equals(dje_z5RY5XQ4FGA7G64MNBCV4QYRND4C8CEWMD2_ejd.dje_zJ4YEDRDQ_ejd(-1440486055)))
                         {
                             Edition = Editions.Ultimate;
                         }
@@ -311,9 +310,9 @@ namespace Decryption.Version3
 
             foreach (var t in
                      new[] { PIDType.OAE_AEP }.Where(ContainsLegacyCodes).Where(t =>
-                         FullIdInfo.CodeList[t].All(x => x.Length == 9)))
+                         FullIdInfo.pidsByType[t].All(x => x.Length == 9)))
             {
-                foreach (var item in FullIdInfo.CodeList[t])
+                foreach (var item in FullIdInfo.pidsByType[t])
                 {
                     var str = Cryptography.DecryptFromByteArray(
                         Cryptography.GetBytesFromHexString(content), item);
@@ -328,7 +327,7 @@ namespace Decryption.Version3
                         // yields a one-seat Ultimate licence dated now.
                         if (str == item)
                         {
-                            pinfo.RegName = Revision80.dje_zJ4YEDRDQ(-1440486037);
+                            pinfo.RegName = dje_z5RY5XQ4FGA7G64MNBCV4QYRND4C8CEWMD2_ejd.dje_zJ4YEDRDQ_ejd(-1440486037);
                             pinfo.PurchaseDate = DateTime.Now;
                             pinfo.Quantity = 1;
                             pinfo.Edition = Editions.Ultimate;
@@ -379,16 +378,16 @@ namespace Decryption.Version3
             string keyName = string.Empty;
             if (useHKCU)
             {
-                keyName = Revision80.dje_zJ4YEDRDQ(-1440486278) + appName;
+                keyName = dje_z5RY5XQ4FGA7G64MNBCV4QYRND4C8CEWMD2_ejd.dje_zJ4YEDRDQ_ejd(-1440486278) + appName;
             }
             else
             {
-                keyName = Revision80.dje_zJ4YEDRDQ(-1440486219) + appName;
+                keyName = dje_z5RY5XQ4FGA7G64MNBCV4QYRND4C8CEWMD2_ejd.dje_zJ4YEDRDQ_ejd(-1440486219) + appName;
             }
 
-            string dateName = Revision80.dje_zJ4YEDRDQ(-1440486163);
+            string dateName = dje_z5RY5XQ4FGA7G64MNBCV4QYRND4C8CEWMD2_ejd.dje_zJ4YEDRDQ_ejd(-1440486163);
             string strDate = (string)Registry.GetValue(keyName, dateName, null);
-            string format = Revision80.dje_zJ4YEDRDQ(-1440486141);
+            string format = dje_z5RY5XQ4FGA7G64MNBCV4QYRND4C8CEWMD2_ejd.dje_zJ4YEDRDQ_ejd(-1440486141);
 
             if (string.IsNullOrEmpty(strDate))
             {
@@ -414,7 +413,7 @@ namespace Decryption.Version3
         }
         private bool ContainsLegacyCodes(PIDType t)
         {
-            return FullIdInfo.CodeList[t].Length != 0;
+            return FullIdInfo.pidsByType[t].Length != 0;
         }
     }
 }
