@@ -39,14 +39,14 @@ namespace Decryption.Version4
         /// </summary>
         public static bool VerifyHash(string input, string hash)
         {
-            string hash2 = string.Empty;
+            string computedHash = string.Empty;
             // A new SHA256 instance is created and disposed on each call, so no hasher state is
             // shared between calls.
             using (SHA256 hashAlgorithm = SHA256.Create())
             {
-                hash2 = GetHash(hashAlgorithm, input);
+                computedHash = GetHash(hashAlgorithm, input);
             }
-            return StringComparer.OrdinalIgnoreCase.Compare(hash2, hash) == 0;
+            return StringComparer.OrdinalIgnoreCase.Compare(computedHash, hash) == 0;
         }
     }
 }

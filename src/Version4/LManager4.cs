@@ -35,8 +35,8 @@ namespace Decryption.Version4
         protected PIdInfo FullIdInfo = new PIdInfo();
 
         /// <summary>
-        /// Three months before construction, so the check on line 70 passes unless a subclass moves
-        /// it later than tomorrow.
+        /// Three months before construction, so the release-date check in ReadLicenseFiles passes
+        /// unless a subclass moves it later than tomorrow.
         /// </summary>
         protected DateTime ReleaseDate = DateTime.Now.AddMonths(-3);
 
@@ -66,11 +66,11 @@ namespace Decryption.Version4
             // Reset before decoding, so a key that fails to decode cannot keep values from an
             // earlier call.
             FullLInfo = new PLInfo();
-            // Must run before ReadLicense3, which indexes PIDs for every PIDType.
+            // Must run before ReadLicenseKey, which indexes PIDs for every PIDType.
             FullIdInfo.FillData();
 
             // Read Dates from KeyFile
-            ReadLicense3(FullIdInfo, FullLInfo, fullKeyFile);
+            ReadLicenseKey(FullIdInfo, FullLInfo, fullKeyFile);
 
             // Now read the dates in Json for this license
             if (FullLInfo.Quantity > 0 && FullLInfo.PurchaseDate.Year > 2020 && FullLInfo.PurchaseDate.Year < 2050)
@@ -87,28 +87,28 @@ namespace Decryption.Version4
                 {
                     // License Seats
                     // Parsing Json from local file, to check if hash agrees with the Key
-                    jLInfo Jinfo = ReadJsonInfo(infoContents);
+                    jLInfo jsonInfo = ReadJsonInfo(infoContents);
 
                     // A bad signature, or JSON whose hash does not match this key file, triggers
                     // one fresh download before giving up.
-                    if (!Jinfo.Valid || !HashProvider.VerifyHash(fullKeyFile, Jinfo.LicenseKeyHash))
+                    if (!jsonInfo.Valid || !HashProvider.VerifyHash(fullKeyFile, jsonInfo.LicenseKeyHash))
                     {
                         // if has changed File is updated from the server
                         infoContents = ReadLicenseInfoFileFromServer(folderPath, fullKeyFile);
                         if (!string.IsNullOrWhiteSpace(infoContents))
                         {
-                            Jinfo = ReadJsonInfo(infoContents);
+                            jsonInfo = ReadJsonInfo(infoContents);
                         }
                     }
 
                     // A second failed verification leaves Valid false.
-                    if (!Jinfo.Valid) { return; }
+                    if (!jsonInfo.Valid) { return; }
 
-                    if (!string.IsNullOrEmpty(Jinfo.SignedContent) && Jinfo.Valid && HashProvider.VerifyHash(fullKeyFile, Jinfo.LicenseKeyHash))
+                    if (!string.IsNullOrEmpty(jsonInfo.SignedContent) && jsonInfo.Valid && HashProvider.VerifyHash(fullKeyFile, jsonInfo.LicenseKeyHash))
                     {
                         // Adds a 21-day grace period. For example, an expiration of 10 January
                         // stays valid until 31 January.
-                        MaxDate = Jinfo.ExpirationDate.AddDays(21);
+                        MaxDate = jsonInfo.ExpirationDate.AddDays(21);
                         Valid = (MaxDate >= DateTime.Now);
                     }
                 }
@@ -168,15 +168,15 @@ namespace Decryption.Version4
         /// Returns an empty string for a missing file and swallows read errors, so callers only
         /// test for blank.
         /// </summary>
-        private string ReadFileContents(string FileFN)
+        private string ReadFileContents(string fileName)
         {
             string buffer = string.Empty;
 
-            if (File.Exists(FileFN))
+            if (File.Exists(fileName))
             {
                 try
                 {
-                    buffer = File.ReadAllText(FileFN, Encoding.UTF8);
+                    buffer = File.ReadAllText(fileName, Encoding.UTF8);
                 }
                 catch
                 {
@@ -219,13 +219,13 @@ namespace Decryption.Version4
         /// starts with that key sets LType. The rest is decrypted a second time and must split into
         /// exactly four lines; line 0 is ignored.
         /// </summary>
-        private void ReadLicense3(PIdInfo idInfo, PLInfo licenseInfo, string strFullKey)
+        private void ReadLicenseKey(PIdInfo idInfo, PLInfo licenseInfo, string keyFile)
         {
             foreach (PIDType idType in Enum.GetValues(typeof(PIDType)))
             {
                 foreach (string secretKey in idInfo.PIDs[idType])
                 {
-                    string output = Cryptography.DecryptFromByteArray(Cryptography.GetBytesFromHexString(strFullKey), secretKey);
+                    string output = Cryptography.DecryptFromByteArray(Cryptography.GetBytesFromHexString(keyFile), secretKey);
 
                     if (output.StartsWith(secretKey))
                     {
@@ -235,8 +235,8 @@ namespace Decryption.Version4
                         output = Cryptography.DecryptFromByteArray(Cryptography.GetBytesFromHexString(output), secretKey);
                         var lineparts = output.Split(new string[] { Environment.NewLine }, StringSplitOptions.None);
 
-                        // A wrong line count still leaves LType set, but Quantity stays 0, so line
-                        // 62 rejects the key.
+                        // A wrong line count still leaves LType set, but Quantity stays 0, so the
+                        // quantity check in ReadLicenseFiles rejects the key.
                         if (lineparts.Length != 4) { return; }
                         try
                         {
@@ -283,7 +283,7 @@ namespace Decryption.Version4
 
             byte[] signature = Convert.FromBase64String(signedContent);
 
-            var qyPublic = new System.Security.Cryptography.ECPoint
+            var publicPoint = new System.Security.Cryptography.ECPoint
             {
                 X = Convert.FromBase64String(Cryptography.CombineSecurityObfuscation.y650EafB()),
                 Y = Convert.FromBase64String(Cryptography.CombineSecurityObfuscation.HZ8jMgJC())
@@ -292,14 +292,13 @@ namespace Decryption.Version4
             var ecParameters = new System.Security.Cryptography.ECParameters
             {
                 Curve = System.Security.Cryptography.ECCurve.NamedCurves.nistP521,
-                Q = qyPublic
+                Q = publicPoint
             };
 
             // ECDSA on P-521 with SHA-256, checked against the embedded public point.
-            using (System.Security.Cryptography.ECDsa eC = System.Security.Cryptography.ECDsa.Create(ecParameters))
+            using (System.Security.Cryptography.ECDsa ecdsa = System.Security.Cryptography.ECDsa.Create(ecParameters))
             {
-                string data = jsonContents;
-                if (!eC.VerifyData(Encoding.UTF8.GetBytes(data), signature, System.Security.Cryptography.HashAlgorithmName.SHA256))
+                if (!ecdsa.VerifyData(Encoding.UTF8.GetBytes(jsonContents), signature, System.Security.Cryptography.HashAlgorithmName.SHA256))
                 {
                     return new jLInfo() { Valid = false };
                 }
@@ -318,33 +317,33 @@ namespace Decryption.Version4
         /// </summary>
         public int GetDaysUsed(string appName, DateTime alternativeDate, bool useHKCU = true)
         {
-            string app = string.Empty;
+            string keyName = string.Empty;
             if (useHKCU)
             {
-                app = Cryptography.CombineSecurityObfuscation.ZmTuY9Ph() + appName;
+                keyName = Cryptography.CombineSecurityObfuscation.ZmTuY9Ph() + appName;
             }
             else
             {
-                app = Cryptography.CombineSecurityObfuscation.gvbFMIrw() + appName;
+                keyName = Cryptography.CombineSecurityObfuscation.gvbFMIrw() + appName;
             }
-            string subKey = Cryptography.CombineSecurityObfuscation.HIYxV6vK();
-            string regValue = (string)Registry.GetValue(app, subKey, null);
+            string valueName = Cryptography.CombineSecurityObfuscation.HIYxV6vK();
+            string regValue = (string)Registry.GetValue(keyName, valueName, null);
             string fmt = Cryptography.CombineSecurityObfuscation.swi8TV2G();
 
             if (string.IsNullOrEmpty(regValue))
             {
                 regValue = DateTime.Now.ToString(fmt);
                 regValue = Convert.ToBase64String(Encoding.UTF8.GetBytes(regValue));
-                Registry.SetValue(app, subKey, regValue, RegistryValueKind.String);
+                Registry.SetValue(keyName, valueName, regValue, RegistryValueKind.String);
             }
 
-            // Encoded
+            // Decode
             regValue = Encoding.UTF8.GetString(Convert.FromBase64String(regValue));
-            if (DateTime.TryParseExact(regValue, fmt, CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime timeValue) && timeValue < DateTime.Now)
+            if (DateTime.TryParseExact(regValue, fmt, CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime storedDate) && storedDate < DateTime.Now)
             {
                 // Returns days used
-                DateTime maxDate = (timeValue < alternativeDate ? timeValue : alternativeDate);
-                return (DateTime.Now - maxDate).Days;
+                DateTime startDate = (storedDate < alternativeDate ? storedDate : alternativeDate);
+                return (DateTime.Now - startDate).Days;
             }
             else
             {

@@ -13,7 +13,7 @@ namespace Decryption.Version4
         internal Dictionary<PIDType, string[]> PIDs;
 
         /// <summary>
-        /// Each array may hold several keys, and ReadLicense3 tries all of them.
+        /// Each array may hold several keys, and ReadLicenseKey tries all of them.
         /// </summary>
         public string[] PID_Demo_30_Days = new string[] { Cryptography.CombineSecurityObfuscation.kvwb6wNY() };
         public string[] PID_Users_1_Lifetime = new string[] { Cryptography.CombineSecurityObfuscation.kvwb6wNY() };
@@ -42,7 +42,7 @@ namespace Decryption.Version4
         public string[] PID_UsersC_Years3 = new string[] { Cryptography.CombineSecurityObfuscation.kvwb6wNY() };
 
         /// <summary>
-        /// Every PIDType value needs an entry here, or ReadLicense3 throws KeyNotFoundException.
+        /// Every PIDType value needs an entry here, or ReadLicenseKey throws KeyNotFoundException.
         /// Search order follows Enum.GetValues, not this list.
         /// </summary>
         internal void FillData()
