@@ -15,7 +15,7 @@ namespace Decryption.Version3
         /// </summary>
         public bool Valid { get; set; }
         /// <summary>
-        /// Valid when the valid License is upgradable to higher eidition
+        /// Valid when the valid License is upgradable to higher edition
         /// </summary>
         public bool Upgradable { get; set; }
 
@@ -61,12 +61,12 @@ namespace Decryption.Version3
 
         public static string GetFileName()
         {
-            return DecryptFile(dje_z5RY5XQ4FGA7G64MNBCV4QYRND4C8CEWMD2_ejd.dje_zJ4YEDRDQ_ejd(-1440486370));
+            return DecryptFileName(dje_z5RY5XQ4FGA7G64MNBCV4QYRND4C8CEWMD2_ejd.dje_zJ4YEDRDQ_ejd(-1440486370));
         }
 
         public static string GetUpgradeFileName()
         {
-            return DecryptFile(dje_z5RY5XQ4FGA7G64MNBCV4QYRND4C8CEWMD2_ejd.dje_zJ4YEDRDQ_ejd(-1440486341));
+            return DecryptFileName(dje_z5RY5XQ4FGA7G64MNBCV4QYRND4C8CEWMD2_ejd.dje_zJ4YEDRDQ_ejd(-1440486341));
         }
 
         public static string DecodeMessage(string message, string password)
@@ -75,9 +75,9 @@ namespace Decryption.Version3
                 Cryptography.GetBytesFromHexString(message), password);
         }
 
-        private static string DecryptFile(string filename)
+        private static string DecryptFileName(string encrypted)
         {
-            return Cryptography.DecryptFromByteArray(Cryptography.GetBytesFromHexString(filename),
+            return Cryptography.DecryptFromByteArray(Cryptography.GetBytesFromHexString(encrypted),
                 dje_z5RY5XQ4FGA7G64MNBCV4QYRND4C8CEWMD2_ejd.dje_zJ4YEDRDQ_ejd(-1440486300));
         }
 
@@ -142,12 +142,12 @@ namespace Decryption.Version3
                     if (ReleaseDate <= DateTime.Today.AddDays(1.0))
                     {
                         double totalDays = (DateTime.Today - FullLInfo.PurchaseDate).TotalDays;
-                        double num = 386.0;
+                        double validDays = 386.0;
                         // A purchase date up to one day ahead of today is still accepted. Example:
                         // bought 1 March, valid while fewer than 386 days have passed, with
                         // MaxDate 386 days after purchase.
-                        Valid = (totalDays >= -1.0 && totalDays < num);
-                        MaxDate = FullLInfo.PurchaseDate.AddDays(num);
+                        Valid = (totalDays >= -1.0 && totalDays < validDays);
+                        MaxDate = FullLInfo.PurchaseDate.AddDays(validDays);
                     }
                 }
                 else if (FullLInfo.LType == PIDType.Users1_Years3 || FullLInfo.LType == PIDType.Users5_Years3 ||
@@ -159,11 +159,11 @@ namespace Decryption.Version3
                     if (ReleaseDate <= DateTime.Today.AddDays(1.0))
                     {
                         double totalDays = (DateTime.Today - FullLInfo.PurchaseDate).TotalDays;
-                        double num = 1116.0;
+                        double validDays = 1116.0;
                         // Same rule over 1116 days. MaxDate is set only in the time-limited
                         // branches and keeps any earlier value otherwise.
-                        Valid = (totalDays >= -1.0 && totalDays < num);
-                        MaxDate = FullLInfo.PurchaseDate.AddDays(num);
+                        Valid = (totalDays >= -1.0 && totalDays < validDays);
+                        MaxDate = FullLInfo.PurchaseDate.AddDays(validDays);
                     }
                 }
                 else if (FullLInfo.LType == PIDType.OAE_AEP)
@@ -233,7 +233,7 @@ namespace Decryption.Version3
         /// 9-character code is tried in turn, and the first one whose decrypted text starts with
         /// that code decides the type.
         /// </summary>
-        private void ParseFileContent(PIdInfo inpl, PLInfo pinfo, string content)
+        private void ParseFileContent(PIdInfo idInfo, PLInfo pinfo, string content)
         {
             if (content.Length < 90)
             {
@@ -241,32 +241,32 @@ namespace Decryption.Version3
                 return;
             }
             foreach (PIDType t in Enum.GetValues(typeof(PIDType)).Cast<PIDType>().Where(
-                         t => inpl.pidsByType[t].Length != 0).Where
-                     (t => inpl.pidsByType[t].All(code => code.Length == 9)))
+                         t => idInfo.pidsByType[t].Length != 0).Where
+                     (t => idInfo.pidsByType[t].All(code => code.Length == 9)))
             {
-                foreach (string text in inpl.pidsByType[t])
+                foreach (string code in idInfo.pidsByType[t])
                 {
-                    string text2 = Cryptography.DecryptFromByteArray(Cryptography.GetBytesFromHexString(content), text);
-                    if (!text2.StartsWith(text))
+                    string decrypted = Cryptography.DecryptFromByteArray(Cryptography.GetBytesFromHexString(content), code);
+                    if (!decrypted.StartsWith(code))
                         continue;
 
                     pinfo.LType = t;
-                    text2 = text2.Remove(0, text.Length);
-                    text2 = Cryptography.DecryptFromByteArray(Cryptography.GetBytesFromHexString(text2), text);
-                    string[] array = text2.Split(new[] { Environment.NewLine }, StringSplitOptions.None);
+                    decrypted = decrypted.Remove(0, code.Length);
+                    decrypted = Cryptography.DecryptFromByteArray(Cryptography.GetBytesFromHexString(decrypted), code);
+                    string[] parts = decrypted.Split(new[] { Environment.NewLine }, StringSplitOptions.None);
 
                     // The decrypted payload must split into exactly four lines. The first line is
                     // not used.
-                    if (array.Length != 4) return;
+                    if (parts.Length != 4) return;
 
                     try
                     {
-                        pinfo.RegName = array[1];
+                        pinfo.RegName = parts[1];
                         // A date or quantity that fails to parse ends parsing with LType already
                         // set but the later fields left unchanged.
-                        pinfo.PurchaseDate = Convert.ToDateTime(array[2],
+                        pinfo.PurchaseDate = Convert.ToDateTime(parts[2],
                             new CultureInfo(dje_z5RY5XQ4FGA7G64MNBCV4QYRND4C8CEWMD2_ejd.dje_zJ4YEDRDQ_ejd(-1440486282)));
-                        pinfo.Quantity = int.Parse(array[3]);
+                        pinfo.Quantity = int.Parse(parts[3]);
 
                         string lTypeStr = t.ToString();
 
@@ -312,20 +312,20 @@ namespace Decryption.Version3
                      new[] { PIDType.OAE_AEP }.Where(ContainsLegacyCodes).Where(t =>
                          FullIdInfo.pidsByType[t].All(x => x.Length == 9)))
             {
-                foreach (var item in FullIdInfo.pidsByType[t])
+                foreach (var code in FullIdInfo.pidsByType[t])
                 {
-                    var str = Cryptography.DecryptFromByteArray(
-                        Cryptography.GetBytesFromHexString(content), item);
-                    if (str.StartsWith(item))
+                    var decrypted = Cryptography.DecryptFromByteArray(
+                        Cryptography.GetBytesFromHexString(content), code);
+                    if (decrypted.StartsWith(code))
                     {
-                        str = str.Remove(0, item.Length);
+                        decrypted = decrypted.Remove(0, code.Length);
 
-                        str = Cryptography.DecryptFromByteArray(
-                            Cryptography.GetBytesFromHexString(str), item);
+                        decrypted = Cryptography.DecryptFromByteArray(
+                            Cryptography.GetBytesFromHexString(decrypted), code);
 
                         // A legacy file counts only when the inner text equals the code. It then
                         // yields a one-seat Ultimate licence dated now.
-                        if (str == item)
+                        if (decrypted == code)
                         {
                             pinfo.RegName = dje_z5RY5XQ4FGA7G64MNBCV4QYRND4C8CEWMD2_ejd.dje_zJ4YEDRDQ_ejd(-1440486037);
                             pinfo.PurchaseDate = DateTime.Now;
@@ -343,9 +343,9 @@ namespace Decryption.Version3
         /// Groups types by seat count so that a full licence and its upgrade can be compared. Every
         /// unlisted type maps to 1000, so any two unlisted types compare equal.
         /// </summary>
-        private static int GetBaseProductOption(PIDType col)
+        private static int GetBaseProductOption(PIDType type)
         {
-            switch (col)
+            switch (type)
             {
                 case PIDType.OAE_AEP:
                 case PIDType.Users_1_Ultimate:
