@@ -221,12 +221,12 @@ namespace Decryption.Version2
       {
         var bytes = Cryptography.GetBytesFromHexString(license);
         var key = FullIdInfo.PidMap[pidType][0];
-        var s1 = Cryptography.DecryptFromByteArray(bytes, key);
-        if (s1.StartsWith(key))
+        var decrypted = Cryptography.DecryptFromByteArray(bytes, key);
+        if (decrypted.StartsWith(key))
         {
-          s1 = s1.Remove(0, key.Length);
-          s1 = Cryptography.DecryptFromByteArray(Cryptography.GetBytesFromHexString(s1), key);
-          if (s1 != key)
+          decrypted = decrypted.Remove(0, key.Length);
+          decrypted = Cryptography.DecryptFromByteArray(Cryptography.GetBytesFromHexString(decrypted), key);
+          if (decrypted != key)
           {
             break;
           }
@@ -251,12 +251,12 @@ namespace Decryption.Version2
         return;
       }
 
-      var s = Enum.GetValues(typeof(PIDType)).Cast<PIDType>()
+      var candidates = Enum.GetValues(typeof(PIDType)).Cast<PIDType>()
         .Except(new[] { PIDType.LifeTime })
         .Where(type => idInfo.PidMap[type].Length != 0)
         .Where(type => idInfo.PidMap[type].All(pid => pid.Length == 9));
 
-      foreach (var pidType in s)
+      foreach (var pidType in candidates)
       {
         foreach (var key in idInfo.PidMap[pidType])
         {
